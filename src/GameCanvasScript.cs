@@ -90,8 +90,8 @@ public class GameCanvasScript : Game {
         // hidden.
         LeanTween.alphaCanvas(loadingPopup, 1, 1f).onComplete = delegate () {
             loadingPopup.blocksRaycasts = true;
-            SceneManager.UnloadScene(Main.sceneLocations[LevelManager.instance.currentLevelInfo.location - 1]);
-            Debug.Log(string.Format("Уровень {0}, локация {1} выгружена", LevelManager.instance.currentLevel, LevelManager.instance.currentLevelInfo.location - 1));
+            SceneManager.UnloadScene(Main.sceneLocations[currentLocation]);
+            Debug.Log(string.Format("Уровень {0}, локация {1} выгружена", LevelManager.instance.currentLevel, currentLocation));
         };
     }
 

@@ -174,7 +174,7 @@ public class MissionManager : MonoBehaviour {
 
 				panelMission.SetActive(true);
 				progressText.text = progressTexts[0];
-				missionText.text = GetTextMission(currentMission);
+				missionText.text = GetTextMission(LevelManager.instance.currentLevel);
 
 				// The mission text fades in, stays for timeDelay seconds, fades out, then the
 				// progress view replaces it.
@@ -195,7 +195,7 @@ public class MissionManager : MonoBehaviour {
 
 				panelMission.SetActive(true);
 				progressText.text = progressTexts[0];
-				missionText.text = GetTextMission(currentMission);
+				missionText.text = GetTextMission(LevelManager.instance.currentLevel);
 
 				LeanTween.alphaText(missionText.rectTransform, 1f, 0.2f).setEase(LeanTweenType.easeInOutCubic).onComplete = delegate() {
 					LeanTween.alphaText(missionText.rectTransform, 0f, 0.2f).setEase(LeanTweenType.easeInOutCubic).setDelay(timeDelay).onComplete = delegate() {
@@ -216,7 +216,7 @@ public class MissionManager : MonoBehaviour {
 
 				panelMission.SetActive(true);
 				progressText.text = progressTexts[0];
-				missionText.text = GetTextMission(currentMission);
+				missionText.text = GetTextMission(LevelManager.instance.currentLevel);
 
 				LeanTween.alphaText(missionText.rectTransform, 1f, 0.2f).setEase(LeanTweenType.easeInOutCubic).onComplete = delegate() {
 					LeanTween.alphaText(missionText.rectTransform, 0f, 0.2f).setEase(LeanTweenType.easeInOutCubic).setDelay(timeDelay).onComplete = delegate() {
@@ -235,7 +235,7 @@ public class MissionManager : MonoBehaviour {
 
 				panelMission.SetActive(true);
 				progressText.text = progressTexts[0];
-				missionText.text = GetTextMission(LevelManager.instance.currentLevelInfo.mission);
+				missionText.text = GetTextMission(LevelManager.instance.currentLevel);
 
 				LeanTween.alphaText(missionText.rectTransform, 1f, 0.2f).setEase(LeanTweenType.easeInOutCubic).onComplete = delegate() {
 					LeanTween.alphaText(missionText.rectTransform, 0f, 0.2f).setEase(LeanTweenType.easeInOutCubic).setDelay(timeDelay).onComplete = delegate() {
@@ -251,8 +251,8 @@ public class MissionManager : MonoBehaviour {
 	}
 
 	public static string GetTextMission(int _idMission) {
-		// The argument is a level id, but the filled-in number always comes from the current
-		// level.
+		// The argument is a level id; callers pass the current level, which also supplies the
+		// filled-in number.
 		int _idMissionType = LevelManager.instance.GetLevelInfo(_idMission).mission - 1;
 
 		string _info = string.Empty;
