@@ -41,7 +41,7 @@ public static class Program
                 case null: return;
                 case "axis": CrossPlatformInputManager.SetAxis(_w[1], F(2)); return;
                 case "wait": Engine.Run(F(1)); return;
-                case "pick": Object.FindObjectOfType<ColorPicker>().CurrentColor = new Color(F(1), F(2), F(3)); return;
+                case "pick": Find("ColorPicker").GetComponent<ColorPicker>().CurrentColor = new Color(F(1), F(2), F(3)); return;
                 case "show": Show(); return;
                 case "click": Click(Find(_w[1])); return;
                 case "drag":
@@ -53,9 +53,15 @@ public static class Program
                     return;
             }
         }
-        catch (Exception _e) when (_e is FormatException || _e is IndexOutOfRangeException || _e is ArgumentException || _e is NullReferenceException)
+        catch (Exception _e) when (_e is FormatException || _e is IndexOutOfRangeException || _e is ArgumentException)
         {
             Console.WriteLine("can't read: " + _line + " (" + _e.Message + ")");
+            return;
+        }
+        catch (Exception _e)
+        {
+            // As Unity's event system: the exception is logged and the game goes on.
+            Debug.LogException(_e);
             return;
         }
         Console.WriteLine("can't read: " + _line);

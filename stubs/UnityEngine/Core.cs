@@ -387,7 +387,7 @@ namespace UnityEngine
                 if (_f.GetValue(_c) != null || _t.IsValueType || typeof(Object).IsAssignableFrom(_t) || typeof(Delegate).IsAssignableFrom(_t)) continue;
                 if (_t == typeof(string)) _f.SetValue(_c, "");
                 else if (_t.IsArray) _f.SetValue(_c, Array.CreateInstance(_t.GetElementType(), 0));
-                else if ((_t.IsSerializable || typeof(Events.UnityEventBase).IsAssignableFrom(_t) || _t.IsGenericType && _t.GetGenericTypeDefinition() == typeof(List<>))
+                else if ((_t.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(_t) || _t.IsGenericType && _t.GetGenericTypeDefinition() == typeof(List<>))
                     && !_t.IsAbstract && _t.GetConstructor(Type.EmptyTypes) != null)
                     _f.SetValue(_c, Activator.CreateInstance(_t));
             }
