@@ -7,7 +7,7 @@ using UnityStandardAssets.ImageEffects;
 
 public static class Scenes
 {
-    /// <summary>Endless mode for -1, else mission level _level; returns the activated scene root.</summary>
+    /// <summary>Endless mode for -1, else mission level _level; returns the started scene root.</summary>
     public static GameObject Ride(int _level = -1)
     {
         MissionManager.currentMode = _level < 0 ? -1 : 0;
@@ -98,8 +98,7 @@ public static class Scenes
         _traffic.carPrefabs = new[] { Car(0, _prefabs.transform), Car(1, _prefabs.transform) };
 
         for (int i = 1; i <= 5; i++) Sound(string.Format("SndCrash ({0})", i), _t);
-        _root.SetActive(true);
-        return _root;
+        return Start(_root);
     }
 
     public static GameObject Garage()
@@ -221,7 +220,14 @@ public static class Scenes
             _look.spriteOn = Art("toggle_on");
             _look.spriteOff = Art("toggle_off");
         }
+        return Start(_root);
+    }
+
+    /// <summary>Activates the scene as Unity loads it and runs its first frame, so Start has run before any input.</summary>
+    static GameObject Start(GameObject _root)
+    {
         _root.SetActive(true);
+        Engine.Step(1f / 60f);
         return _root;
     }
 
