@@ -114,6 +114,7 @@ public static class Program
             if (_button) _s += _button.interactable ? " button" : " button disabled";
             if (_toggle) _s += _toggle.isOn ? " toggle on" : " toggle off";
             if (_colored) _s += " colour " + _colored.currentColor;
+            if (_g.GetComponent<IDragHandler>() != null) _s += " at " + (Vector2)_t.position;
             if (_s != "") Console.WriteLine(Path(_t) + ":" + _s);
         }
         var _bike = BikeController.instance;

@@ -189,6 +189,7 @@ public static class Scenes
         _wheel.transform.position = new Vector3(400, 300);
         _wheel.rectTransform.sizeDelta = new Vector2(200, 200);
         var _knob = Img("Knob", _wheel.transform);
+        _knob.transform.localPosition = Vector3.zero;
         _knob.rectTransform.sizeDelta = new Vector2(10, 10);
         var _drag = _knob.gameObject.AddComponent<MyColorPicker>();
         _drag.image = _wheel;

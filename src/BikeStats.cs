@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class BikeStats
 {
-    // Start values by bike id; an id past the end uses the last one.
+    // Start values by bike id.
     private static float[] startValues = new float[] { 30, 35, 40 };
     private const float upgradeRange = 25;
 
@@ -23,7 +23,7 @@ public class BikeStats
     public BikeStats(int _id)
     {
         id = _id;
-        float _start = startValues[Mathf.Clamp(_id, 0, startValues.Length - 1)];
+        float _start = startValues[_id];
 
         gas = GameProfile.instance.GetBikeParam(id, "gas", _start);
         control = GameProfile.instance.GetBikeParam(id, "control", _start);
