@@ -93,6 +93,9 @@ public class CarScript : MonoBehaviour
 
         timerOff = true;
 
+        // A pooled car comes back as a new car, so it can score again.
+        canScore = true;
+
         currentLine = _currentLine;
     }
 

@@ -6,20 +6,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class GarageTests : Scene, IDisposable
+public class GarageTests : Scene
 {
-    readonly TextWriter stdout = Console.Out;
     readonly StringWriter log = new StringWriter();
 
     [BitMask(typeof(Shop.TypePanel))] public Shop.TypePanel panels;
 
     public GarageTests() => Console.SetOut(log);
-
-    public new void Dispose()
-    {
-        Console.SetOut(stdout);
-        base.Dispose();
-    }
 
     static void Unlock(string _name)
     {

@@ -11,6 +11,7 @@ using Xunit;
 /// </summary>
 public abstract class Scene : IDisposable
 {
+    readonly TextWriter console = Console.Out;
     protected readonly string prefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
 
     protected Scene()
@@ -27,6 +28,7 @@ public abstract class Scene : IDisposable
     public void Dispose()
     {
         Engine.Reset();
+        Console.SetOut(console);
         File.Delete(prefsPath);
     }
 
