@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -45,9 +44,7 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public int width { get; }
-        public int height { get; }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
@@ -83,14 +80,13 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = frequency > 0 ? lengthSamples / (float)frequency : 0 };
+            new AudioClip { name = name };
     }
 
     public class AudioSource : Behaviour
     {
-        public float pitch = 1, volume = 1;
+        public float pitch = 1;
         public AudioClip clip;
         public void PlayOneShot(AudioClip clip) { if (clip != null) Console.Out.WriteLine("Sound: " + clip.name); }
     }
@@ -129,7 +125,6 @@ namespace UnityEngine
                     {
                         case 'i': if (int.TryParse(v, NumberStyles.Integer, ci, out int n)) data[k] = n; break;
                         case 'f': if (float.TryParse(v, NumberStyles.Float, ci, out float f)) data[k] = f; break;
-                        case 's': data[k] = Regex.Unescape(v); break;
                     }
                 }
                 return data;
@@ -139,12 +134,8 @@ namespace UnityEngine
         static T Get<T>(string key, T def) => D.TryGetValue(key, out var v) && v is T t ? t : def;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => D[key] = value;
         public static void SetFloat(string key, float value) => D[key] = value;
-        public static void SetString(string key, string value) => D[key] = value ?? "";
-        public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) => D.Remove(key);
         public static void DeleteAll() => data = new Dictionary<string, object>();
 
         public static void Save()
@@ -154,8 +145,7 @@ namespace UnityEngine
                 lines.Add(kv.Key + "=" + kv.Value switch
                 {
                     int n => "i:" + n.ToString(CultureInfo.InvariantCulture),
-                    float f => "f:" + f.ToString("R", CultureInfo.InvariantCulture),
-                    _ => "s:" + ((string)kv.Value).Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r"),
+                    _ => "f:" + ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture),
                 });
             string dir = Path.GetDirectoryName(Path.GetFullPath(path));
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);

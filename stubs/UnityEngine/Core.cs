@@ -176,7 +176,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int _index) => children[_index];
         public void Translate(Vector3 _move) => position += rotation * _move;
 
@@ -207,7 +206,6 @@ namespace UnityEngine
     {
         internal static double timeD;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)timeD;
@@ -276,7 +274,6 @@ namespace UnityEngine
         public static void Step(float _dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = _dt;
             Time.deltaTime = _dt * Time.timeScale;
             Time.timeD += Time.deltaTime;
             ForEachLive("Start");
