@@ -59,7 +59,6 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type _type) => go.GetComponent(_type);
     }
 
     public class Behaviour : Component
@@ -86,9 +85,6 @@ namespace UnityEngine
         internal bool active = true;
         public Transform transform { get; }
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>A RectTransform among the types makes it a UI object.</summary>
         public GameObject(string _name, params Type[] _components)
@@ -125,7 +121,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(_c => _c is T && !_c.destroyed);
-        public Component GetComponent(Type _type) => components.FirstOrDefault(_c => _type.IsInstanceOfType(_c) && !_c.destroyed);
         public T[] GetComponents<T>() => components.Where(_c => _c is T && !_c.destroyed).Cast<T>().ToArray();
 
         public void SendMessage(string _method, object _value)
@@ -143,7 +138,6 @@ namespace UnityEngine
         internal Quaternion localRot = Quaternion.identity;
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = Quaternion.Normalize(value); }
 
         public Vector3 position
         {
@@ -249,7 +243,6 @@ namespace UnityEngine
     public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string _header) { } }
     public class HideInInspector : Attribute { }
     public class ExecuteInEditMode : Attribute { }
-    public class SerializeField : Attribute { }
 
     /// <summary>The host's handle on the frame loop (not Unity API).</summary>
     public static class Engine
@@ -392,7 +385,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject _src, Transform _parent, Dictionary<Object, Object> _map)
         {
-            var _g = new GameObject(_src.name, _src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = _src.tag, layer = _src.layer, active = _src.active };
+            var _g = new GameObject(_src.name, _src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = _src.tag, active = _src.active };
             _map[_src] = _g;
             _map[_src.transform] = _g.transform;
             _g.transform.parentT = _parent;
