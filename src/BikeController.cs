@@ -148,8 +148,8 @@ public class BikeController : MonoBehaviour
         tempPosCameraMoveStart = myCamera.localPosition;
 
 
-        // Side speed per step is capped by control, e.g. control 50 gives a range of -0.15 to 0.15
-        // units.
+        // Side speed per fixed step is capped by control, e.g. control 50 gives a range of -0.15 to
+        // 0.15 units.
         clamp_tempMoveVector = new Vector2(-bikeStats.control * 0.003f, bikeStats.control * 0.003f);
         clamp_tempEulerAnglesVector = new Vector2(-bikeLimit, bikeLimit);
         // Top speed is three times gas, e.g. gas 40 allows speedZ up to 120.
@@ -342,10 +342,11 @@ public class BikeController : MonoBehaviour
         }
 
         // Forward motion goes to targetMove, which is the bike or the map; dir makes the map move
-        // backwards.
-        tempMoveVectorMap.z = dir * (speedZ * 0.01f);
+        // backwards. Both steps are per fixed step, scaled by the delta so any frame rate covers the
+        // same ground.
+        tempMoveVectorMap.z = dir * (speedZ * 0.01f) * GetDelta() / Time.fixedDeltaTime;
         tempMoveVectorMap.y = 0;
-        _transform.Translate(tempMoveVector);
+        _transform.Translate(tempMoveVector * (GetDelta() / Time.fixedDeltaTime));
 
         // Height is pinned to 0 so physics contact cannot lift the bike off the road.
         temp_transformPos = _transform.position;

@@ -21,11 +21,11 @@ public class BikeStatParam : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Id -1 means the row was not set up, so it shows random demo values.
+        // Id -1 means the row was not set up, so it shows random demo values under a random name.
         if (id == -1)
         {
             int _max = Random.Range(50, 100);
-            Init(id, Random.Range(0, _max), _max);
+            Init(Random.Range(0, names.Length), Random.Range(0, _max), _max);
         }
     }
 

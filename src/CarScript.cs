@@ -144,8 +144,9 @@ public class CarScript : MonoBehaviour
 
     void Calc()
     {
-        // Cars facing the other way get their z motion flipped.
-        tempMoveVector.z = ((_transform.eulerAngles.y < 0f ? 1 : -1) * speedZ) * 0.01f;
+        // Cars facing the other way get their z motion flipped. The step is per fixed step, scaled
+        // by the delta as the bike's is.
+        tempMoveVector.z = ((_transform.eulerAngles.y < 0f ? 1 : -1) * speedZ) * 0.01f * BikeController.instance.GetDelta() / Time.fixedDeltaTime;
         _transform.Translate(tempMoveVector);
     }
 
@@ -260,7 +261,10 @@ public class CarScript : MonoBehaviour
                 if (tempMaterial != null)
                 {
                     tempMaterial.color = _newColor;
-                    meshRenderers[i].materials[idColoredMaterial[i]] = tempMaterial;
+                    // materials hands out a copy of the array, so the copy is changed and set back.
+                    Material[] _materials = meshRenderers[i].materials;
+                    _materials[idColoredMaterial[i]] = tempMaterial;
+                    meshRenderers[i].materials = _materials;
                     meshRenderers[i].materials[idColoredMaterial[i]].color = _newColor;
                 }
             }
@@ -274,7 +278,8 @@ public class CarScript : MonoBehaviour
             isOops = true;
         }
 
-        if (isOops)
+        // The car slows to a stop behind the bike, never into reverse.
+        if (isOops && speedZ > 0)
         {
             speedZ--;
         }

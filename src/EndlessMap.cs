@@ -87,7 +87,8 @@ public class EndlessMap : MonoBehaviour {
     Vector3 GetNextPos()
     {
         // Segments are assumed to be the same length, so the jump is one length times their count,
-        // e.g. 3 segments of 200 move one 600 ahead.
+        // e.g. 3 segments of 200 move one 600 ahead; x and y stay where the segment is.
+        TempNextPos = parts[currentPart].main.position;
         TempNextPos.z = parts[currentPart].main.position.z + ((parts[currentPart].end.position.z - parts[currentPart].start.position.z) * parts.Length);
 
         return TempNextPos;

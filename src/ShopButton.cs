@@ -52,7 +52,7 @@ public class ShopButton : MonoBehaviour
                 button = GetComponent<Button>();
             }
 
-            if (paretnCost == null)
+            if (paretnCost == null && itemCost)
             {
                 paretnCost = itemCost.gameObject.transform.parent.gameObject;
             }
@@ -101,7 +101,7 @@ public class ShopButton : MonoBehaviour
             {
                 if (!GameProfile.instance.GetItemInfo(lockItemName).unlock)
                 {
-                    if (!isUpgradable)
+                    if (!isUpgradable && paretnCost)
                     {
                         paretnCost.SetActive(false);
                     }
@@ -110,7 +110,7 @@ public class ShopButton : MonoBehaviour
                 }
                 else
                 {
-                    if (!isUpgradable && !_item.unlock)
+                    if (!isUpgradable && !_item.unlock && paretnCost)
                     {
                         paretnCost.SetActive(true);
                     }
@@ -145,7 +145,7 @@ public class ShopButton : MonoBehaviour
             {
                 if (useWindowBuy)
                 {
-                    if (_item.upgradeCurrent == _item.upgradeCount || _item.unlock)
+                    if ((_item.upgradeCurrent == _item.upgradeCount || _item.unlock) && paretnCost)
                         paretnCost.SetActive(false);
                 }
                 button.onClick.AddListener(eventUnlockFull);
@@ -217,7 +217,13 @@ public class ShopButton : MonoBehaviour
 
     public void SetImageToButton(bool what)
     {
-        // image is assigned only by a Refresh with a non-empty itemName.
+        // A button in an inactive panel has not had its Awake Refresh yet, so the image is fetched
+        // here.
+        if (image == null)
+        {
+            image = GetComponent<Image>();
+        }
+
         image.sprite = what ? spriteOn : spriteOff;
     }
 }

@@ -171,6 +171,7 @@ public class TrafficManager : MonoBehaviour {
 		}
 		else {
 			if(counter < 3) {
+				counter++;
 				tempPos = GetNewPos(_currentLine, _posStart, _posEnd);
 				return tempPos;
 			} else {
@@ -180,7 +181,7 @@ public class TrafficManager : MonoBehaviour {
 	}
 
 	Quaternion quaTo = new Quaternion(0f, 180f, 0f, 0f);
-	Quaternion quaBack = new Quaternion(0f, 0f, 0f, 0f);
+	Quaternion quaBack = Quaternion.identity;
 	private Quaternion GetRotation(bool _direction) {
 		if(oneDirection) {
 			return quaTo;

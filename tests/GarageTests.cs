@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
@@ -89,6 +90,16 @@ public class GarageTests : Scene
         Assert.Equal("MAX", Cost("up_control"));
         Assert.False(Get<Button>("up_control").interactable);
         Assert.Equal("30/", Row(0));
+
+        var _demo = new GameObject("Demo").AddComponent<BikeStatParam>();
+        _demo.slider = _demo.gameObject.AddComponent<Slider>();
+        _demo.textName = _demo.gameObject.AddComponent<Text>();
+        _demo.textCount = _demo.gameObject.AddComponent<Text>();
+        _demo.textCountMax = _demo.gameObject.AddComponent<Text>();
+        Do("wait 0.1");
+        Assert.Contains(_demo.textName.text, new[] { "POWER", "CONTROL", "BACKING" });
+        Assert.InRange(_demo.slider.maxValue, 50, 99);
+        Assert.InRange(_demo.slider.value, 0, _demo.slider.maxValue - 1);
     }
 
     [Fact]
@@ -119,10 +130,26 @@ public class GarageTests : Scene
         Do("wait 0.1", "click Tab_Hands", "wait 0.4", "click hand_1", "wait 0.6", "click Ok", "wait 0.3");
         Assert.Equal(0, GameProfile.money);
         Assert.Equal(0, GameProfile.instance.selectedHands);
+        var _hand = Get<ShopButton>("hand_1");
+        var _panel = new GameObject("HiddenPanel");
+        _panel.SetActive(false);
+        var _hidden = new GameObject("HiddenHand");
+        _hidden.transform.parent = _panel.transform;
+        _hidden.AddComponent<Image>();
+        _hidden.AddComponent<Button>();
+        var _uncosted = _hidden.AddComponent<ShopButton>();
+        _uncosted.itemName = "hand_4";
+        _uncosted.spriteOff = _hand.spriteOff;
+        _hand.buttonsOff = new[] { _uncosted }.Concat(_hand.buttonsOff).ToArray();
         Do("click hand_1");
         Assert.Equal(1, GameProfile.instance.selectedHands);
         Assert.Equal("hand_on", Get<Image>("hand_1").sprite.name);
         Assert.Equal("hand_off", Get<Image>("hand_0").sprite.name);
+        Assert.Equal("hand_off", _hidden.GetComponent<Image>().sprite.name);
+        _panel.SetActive(true);
+        Do("click HiddenHand", "wait 0.6");
+        Assert.Equal(1f, Alpha("BuyPopup"));
+        Assert.Equal("1500", Get<Text>("Cost").text);
 
         Engine.Reset();
         Scenes.Ride();

@@ -79,6 +79,29 @@ public class RideTests : Scene
     }
 
     [Fact]
+    public void RideStepsOnUpdateCoverTheSameGroundAtAnyFrameRate()
+    {
+        Scenes.Ride();
+        Quiet();
+        Bike.currentTypeUpdate = BikeController.TypeUpdate.Update;
+        var _car = Car(7.5f, 500, 40);
+        Do("axis Vertical 1", "wait 12");
+        var _map = Get<Transform>("Map");
+        (float, float) Moved(int _fps)
+        {
+            float _bike = _map.position.z, _carZ = _car.transform.localPosition.z;
+            for (int i = 0; i < _fps; i++) Engine.Step(1f / _fps);
+            return (_map.position.z - _bike, _car.transform.localPosition.z - _carZ);
+        }
+        var (_bike60, _car60) = Moved(60);
+        var (_bike30, _car30) = Moved(30);
+        Assert.Equal(-45, _bike60, 1);
+        Assert.Equal(_bike60, _bike30, 1);
+        Assert.Equal(20, _car60, 1);
+        Assert.Equal(_car60, _car30, 1);
+    }
+
+    [Fact]
     public void PassedRoadSegmentMovesToTheFarEnd()
     {
         Scenes.Ride();
@@ -143,7 +166,7 @@ public class RideTests : Scene
         var _car = Car(0, -10, 40);
         Do("wait 3");
         Assert.True(Bike.isLife);
-        Assert.True(_car.speedZ < 20);
+        Assert.InRange(_car.speedZ, 0, 19);
     }
 
     [Fact]
