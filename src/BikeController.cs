@@ -39,7 +39,7 @@ public class BikeController : MonoBehaviour
 
     private Vector3 tempEulerAnglesVectorCameraCrash;
 
-    private float tempVirtical;
+    private float tempVertical;
     private float tempHorizontal;
 
     private Rigidbody rbCamera;
@@ -60,7 +60,7 @@ public class BikeController : MonoBehaviour
     private Vector3 tempEulerAnglesVectorCamera = Vector3.zero;
     private Vector3 tempEulerAnglesVectorCameraStart = Vector3.zero;
 
-    private float cameraModiff = 50;
+    private float cameraModifier = 50;
     private float bikeLimit = 10;
     private float cameraLimit = 50;
     private float cameraLimitX = 10f;
@@ -73,8 +73,8 @@ public class BikeController : MonoBehaviour
     private Vector2 clamp_tempPosCameraMove;
     public Vector2 clamp_speedZ;
 
-    private float temp_tempMoveVector;
-    private float temp_tempPosCameraMove;
+    private float factor_tempMoveVector;
+    private float factor_tempPosCameraMove;
 
     private Vector3 temp_transformPos;
 
@@ -155,8 +155,8 @@ public class BikeController : MonoBehaviour
         // Top speed is three times gas, e.g. gas 40 allows speedZ up to 120.
         clamp_speedZ = new Vector2(0, (bikeStats.gas * 3));
 
-        temp_tempMoveVector = bikeStats.control * 0.001f;
-        temp_tempPosCameraMove = cameraModiff * 0.0001f;
+        factor_tempMoveVector = bikeStats.control * 0.001f;
+        factor_tempPosCameraMove = cameraModifier * 0.0001f;
 
     }
 
@@ -186,7 +186,7 @@ public class BikeController : MonoBehaviour
     {
         if (Time.timeScale > 0 && isLife)
         {
-            tempVirtical = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("Vertical");
+            tempVertical = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("Vertical");
             tempHorizontal = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("Horizontal");
 
             if (currentTypeUpdate == TypeUpdate.Update)
@@ -232,7 +232,7 @@ public class BikeController : MonoBehaviour
         // Pitch rises with speed and tops out at 2 from speedZ 100; dead bikes are silent.
         engineSound.audio.pitch = isLife ? Mathf.Clamp(((speedZ * 0.02f)), 0, 2) : 0;
 
-        SentState();
+        SendState();
 
         if (Time.timeScale > 0 && isLife)
         {
@@ -262,25 +262,25 @@ public class BikeController : MonoBehaviour
 
             tempMoveVector.x = Mathf.Clamp(
                 Mathf.Lerp(
-                    tempMoveVector.x, tempHorizontal * speedZ * temp_tempMoveVector, GetDelta()),
+                    tempMoveVector.x, tempHorizontal * speedZ * factor_tempMoveVector, GetDelta()),
                 clamp_tempMoveVector.x, clamp_tempMoveVector.y);
 
             tempEulerAnglesVector.z = Mathf.Clamp(
                 Mathf.Lerp(
                     tempEulerAnglesVector.z,
-                    tempEulerAnglesVector.z + Mathf.Sign(-tempHorizontal) * cameraModiff * Mathf.Abs(tempMoveVector.x), GetDelta()),
+                    tempEulerAnglesVector.z + Mathf.Sign(-tempHorizontal) * cameraModifier * Mathf.Abs(tempMoveVector.x), GetDelta()),
                     clamp_tempEulerAnglesVector.x, clamp_tempEulerAnglesVector.y);
 
             tempEulerAnglesVectorCamera.z = Mathf.Clamp(
                 Mathf.Lerp(
                     tempEulerAnglesVectorCamera.z,
-                    tempEulerAnglesVectorCamera.z + Mathf.Sign(tempHorizontal) * cameraModiff, GetDelta()),
+                    tempEulerAnglesVectorCamera.z + Mathf.Sign(tempHorizontal) * cameraModifier, GetDelta()),
                     clamp_tempEulerAnglesVectorCamera.x, clamp_tempEulerAnglesVectorCamera.y);
 
             tempPosCameraMove.x = Mathf.Clamp(
                 Mathf.Lerp(
                     tempPosCameraMove.x,
-                    tempPosCameraMove.x + Mathf.Sign(tempHorizontal) * speedZ * temp_tempPosCameraMove, GetDelta()),
+                    tempPosCameraMove.x + Mathf.Sign(tempHorizontal) * speedZ * factor_tempPosCameraMove, GetDelta()),
                     clamp_tempPosCameraMove.x, clamp_tempPosCameraMove.y);
         }
         else
@@ -308,13 +308,13 @@ public class BikeController : MonoBehaviour
         myCamera.localPosition = tempPosCameraMove;
 
 
-        if (Mathf.Abs(tempVirtical) > 0)
+        if (Mathf.Abs(tempVertical) > 0)
         {
-            if (tempVirtical > 0)
+            if (tempVertical > 0)
             {
                 speedZ = Mathf.Clamp(Mathf.Lerp(speedZ, speedZ + (bikeStats.gas * 0.3f), GetDelta()), clamp_speedZ.x, clamp_speedZ.y);
             }
-            else if (tempVirtical < 0)
+            else if (tempVertical < 0)
             {
                 if (speedZ > 0)
                 {
@@ -359,7 +359,7 @@ public class BikeController : MonoBehaviour
         }
     }
 
-    private void SentState()
+    private void SendState()
     {
         if (Game.instance != null && EndlessMap.instance != null)
         {
@@ -427,7 +427,7 @@ public class BikeController : MonoBehaviour
         (Game.instance as GameCanvasScript).BottomPanel.alpha = 1;
         (Game.instance as GameCanvasScript).brokenGlass.enabled = false;
 
-        tempVirtical = 0;
+        tempVertical = 0;
         tempHorizontal = 0;
 
         if (rbCamera)

@@ -33,7 +33,7 @@ public class CarScript : MonoBehaviour
 
     private Vector3 tempMoveVector = Vector3.zero;
 
-    private float tempVirtical = 0;
+    private float tempVertical = 0;
     private float tempHorizontal = 0;
 
     private float gas = 30;
@@ -89,7 +89,7 @@ public class CarScript : MonoBehaviour
         // The speed is appended to the object name, so names grow on each reuse.
         name += string.Format(" ({0})", _speed);
 
-        tempVirtical = 1;
+        tempVertical = 1;
 
         timerOff = true;
 

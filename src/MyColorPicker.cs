@@ -43,7 +43,7 @@ public class MyColorPicker : MonoBehaviour , IPointerDownHandler, IDragHandler
     void Awake()
     {
         rect = new Rect(startPos.x, startPos.y, image.sprite.textureRect.size.x, image.sprite.textureRect.size.y);
-        tempP = image.sprite.texture;
+        imageTexture = image.sprite.texture;
     }
 
     public void OnPointerDown(PointerEventData data)
@@ -62,12 +62,12 @@ public class MyColorPicker : MonoBehaviour , IPointerDownHandler, IDragHandler
 		if (picker.rectTransform == null)
 			return;
 
-		Vector2 pointerPostion = ClampToWindow(data);
+		Vector2 pointerPosition = ClampToWindow(data);
 
 		Vector2 localPointerPosition;
 		// Returns false when the point cannot be mapped onto the image's plane; the picker then
 		// stays where it was.
-		if (RectTransformUtility.ScreenPointToLocalPointInRectangle(image.rectTransform, pointerPostion, data.pressEventCamera, out localPointerPosition))
+		if (RectTransformUtility.ScreenPointToLocalPointInRectangle(image.rectTransform, pointerPosition, data.pressEventCamera, out localPointerPosition))
 		{
 			picker.rectTransform.localPosition = localPointerPosition - pointerOffset;
 		}
@@ -89,7 +89,7 @@ public class MyColorPicker : MonoBehaviour , IPointerDownHandler, IDragHandler
 		return newPointerPosition;
 	}
 
-    Texture2D tempP;
+    Texture2D imageTexture;
 
     private void Update()
     {

@@ -135,11 +135,11 @@ public class Shop : MonoBehaviour
         }
     }
 
-    private void SetImageToButton(TypePanel typePanel, bool what)
+    private void SetImageToButton(TypePanel typePanel, bool _isOn)
     {
         // Buttons, ButtonsOn and ButtonsOff are indexed in parallel, so typePanel must not be none
         // (index -1).
-        Buttons[GetPanelIDByType(typePanel)].gameObject.GetComponent<Image>().sprite = what ? ButtonsOn[GetPanelIDByType(typePanel)] : ButtonsOff[GetPanelIDByType(typePanel)];
+        Buttons[GetPanelIDByType(typePanel)].gameObject.GetComponent<Image>().sprite = _isOn ? ButtonsOn[GetPanelIDByType(typePanel)] : ButtonsOff[GetPanelIDByType(typePanel)];
     }
 
     /// <summary>
@@ -212,13 +212,13 @@ public class Shop : MonoBehaviour
         }
     }
 
-    public void TweenPanel(CanvasGroup _panel, bool what, TypePanel _next = TypePanel.none)
+    public void TweenPanel(CanvasGroup _panel, bool _open, TypePanel _next = TypePanel.none)
     {
         // Both directions end by restoring this position, so the panel's resting spot does not
         // drift between tweens.
         var startPos = _panel.transform.position;
         isTween = true;
-        if (what)
+        if (_open)
         {
             _panel.alpha = 0;
             // Opening slides down one unit into place while fading in over half the time. isTween

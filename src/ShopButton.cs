@@ -30,7 +30,7 @@ public class ShopButton : MonoBehaviour
     public ShopButton[] buttonsOff;
     public bool useWindowBuy = true;
 
-    private GameObject paretnCost;
+    private GameObject parentCost;
 
     void Awake()
     {
@@ -52,9 +52,9 @@ public class ShopButton : MonoBehaviour
                 button = GetComponent<Button>();
             }
 
-            if (paretnCost == null && itemCost)
+            if (parentCost == null && itemCost)
             {
-                paretnCost = itemCost.gameObject.transform.parent.gameObject;
+                parentCost = itemCost.gameObject.transform.parent.gameObject;
             }
 
             var _item = GameProfile.instance.GetItemInfo(itemName);
@@ -76,7 +76,7 @@ public class ShopButton : MonoBehaviour
                         itemCost.text = "FREE";
 
                 if (_item.upgradeCurrent - 1 == _item.upgradeCount)
-                    paretnCost.SetActive(!_item.unlock);
+                    parentCost.SetActive(!_item.unlock);
             }
 
             if (itemCount)
@@ -88,10 +88,10 @@ public class ShopButton : MonoBehaviour
             // state.
             if (avalibleItemName != string.Empty && _item.unlock)
             {
-                var _avaliableItem = GetShopButtonByName(avalibleItemName);
-                if (_avaliableItem)
+                var _availableItem = GetShopButtonByName(avalibleItemName);
+                if (_availableItem)
                 {
-                    _avaliableItem.Refresh();
+                    _availableItem.Refresh();
                 }
             }
 
@@ -101,18 +101,18 @@ public class ShopButton : MonoBehaviour
             {
                 if (!GameProfile.instance.GetItemInfo(lockItemName).unlock)
                 {
-                    if (!isUpgradable && paretnCost)
+                    if (!isUpgradable && parentCost)
                     {
-                        paretnCost.SetActive(false);
+                        parentCost.SetActive(false);
                     }
 
                     button.interactable = false;
                 }
                 else
                 {
-                    if (!isUpgradable && !_item.unlock && paretnCost)
+                    if (!isUpgradable && !_item.unlock && parentCost)
                     {
-                        paretnCost.SetActive(true);
+                        parentCost.SetActive(true);
                     }
 
                     button.interactable = true;
@@ -145,8 +145,8 @@ public class ShopButton : MonoBehaviour
             {
                 if (useWindowBuy)
                 {
-                    if ((_item.upgradeCurrent == _item.upgradeCount || _item.unlock) && paretnCost)
-                        paretnCost.SetActive(false);
+                    if ((_item.upgradeCurrent == _item.upgradeCount || _item.unlock) && parentCost)
+                        parentCost.SetActive(false);
                 }
                 button.onClick.AddListener(eventUnlockFull);
             }
@@ -215,7 +215,7 @@ public class ShopButton : MonoBehaviour
         }
     }
 
-    public void SetImageToButton(bool what)
+    public void SetImageToButton(bool _isOn)
     {
         // A button in an inactive panel has not had its Awake Refresh yet, so the image is fetched
         // here.
@@ -224,6 +224,6 @@ public class ShopButton : MonoBehaviour
             image = GetComponent<Image>();
         }
 
-        image.sprite = what ? spriteOn : spriteOff;
+        image.sprite = _isOn ? spriteOn : spriteOff;
     }
 }

@@ -14,10 +14,10 @@ public class TrafficManager : MonoBehaviour {
 	public float distanceOffBack = 10f;
 
 	/// <summary>
-	/// Spawn distance ahead of the bike per lane: OD when all traffic goes one way, otherwise lanes
-	/// 0 and 1 spawn farther ahead.
+	/// Spawn distance ahead of the bike per lane: the one-direction row when all traffic goes one
+	/// way, otherwise lanes 0 and 1 spawn farther ahead.
 	/// </summary>
-	private float[] distanceSpawnOD = new float[] {200f, 200f, 200f, 200f};
+	private float[] distanceSpawnOneDirection = new float[] {200f, 200f, 200f, 200f};
 	private float[] distanceSpawn = new float[] {400f, 400f, 200f, 200f};
 
 	public float trafficScale = 0f;
@@ -148,7 +148,7 @@ public class TrafficManager : MonoBehaviour {
 		tempPos.y = LinesT[_currentLine].position.y; 
 
 		if(oneDirection) {
-			tempPos.z = BikeController.instance.transform.position.z + distanceSpawnOD[_currentLine] + Random.Range(-10f, 10f);
+			tempPos.z = BikeController.instance.transform.position.z + distanceSpawnOneDirection[_currentLine] + Random.Range(-10f, 10f);
 		} else {
 			tempPos.z = BikeController.instance.transform.position.z + distanceSpawn[_currentLine] + Random.Range(-10f, 10f);
 		}
