@@ -153,7 +153,7 @@ public class BikeController : MonoBehaviour
         clamp_tempMoveVector = new Vector2(-bikeStats.control * 0.003f, bikeStats.control * 0.003f);
         clamp_tempEulerAnglesVector = new Vector2(-bikeLimit, bikeLimit);
         // Top speed is three times gas, e.g. gas 40 allows speedZ up to 120.
-        clamp_speedZ = new Vector2(0, (bikeStats.gas * 3));
+        clamp_speedZ = new Vector2(0, bikeStats.gas * 3);
 
         factor_tempMoveVector = bikeStats.control * 0.001f;
         factor_tempPosCameraMove = cameraModifier * 0.0001f;
@@ -230,7 +230,7 @@ public class BikeController : MonoBehaviour
     void FixedUpdate()
     {
         // Pitch rises with speed and tops out at 2 from speedZ 100; dead bikes are silent.
-        engineSound.audio.pitch = isLife ? Mathf.Clamp(((speedZ * 0.02f)), 0, 2) : 0;
+        engineSound.audio.pitch = isLife ? Mathf.Clamp(speedZ * 0.02f, 0, 2) : 0;
 
         SendState();
 
@@ -463,8 +463,6 @@ public class BikeController : MonoBehaviour
     /// </summary>
     public void SetBike(int _id)
     {
-        int tempSelectedBike = selectedBike;
-
         selectedBike = _id;
 
         for (int i = 0; i < bikes.Length; i++)

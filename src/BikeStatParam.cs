@@ -91,7 +91,7 @@ public class BikeStatParam : MonoBehaviour
         // redrawn.
         if (checkBuy)
         {
-            GameProfile.money -= value ;
+            GameProfile.money -= value;
 
             Shop.instance.BuyOk();
 

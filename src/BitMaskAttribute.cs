@@ -6,6 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BitMaskAttribute : PropertyAttribute
 {
-    public System.Type propType;
-    public BitMaskAttribute(System.Type aType) { propType = aType; }
+    public Type propType;
+    public BitMaskAttribute(Type aType) { propType = aType; }
 }

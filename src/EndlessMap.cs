@@ -113,8 +113,7 @@ public class EndlessMap : MonoBehaviour {
 
     int GetLastID()
     {
-        int _id = currentPart - 1 < 0 ? parts.Length - 1 : currentPart - 1;
-        return _id;
+        return currentPart - 1 < 0 ? parts.Length - 1 : currentPart - 1;
     }
 
     public void Spawn(string _input)

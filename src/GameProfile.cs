@@ -29,9 +29,9 @@ public class GameProfile
         {
             // A missing key counts as true. Reading the flag also clears it, so only the first
             // read after a save returns true. The clear is not flushed to disk here.
-            bool result = PlayerPrefs.GetInt("gameSaved", true ? 1 : 0) == (true ? 1 : 0);
+            bool result = PlayerPrefs.GetInt("gameSaved", 1) == 1;
             if (result)
-                PlayerPrefs.SetInt("gameSaved", false ? 1 : 0);
+                PlayerPrefs.SetInt("gameSaved", 0);
             return result;
         }
         set

@@ -46,7 +46,6 @@ public class GarageScript : MonoBehaviour {
 	}
 
 	public void SetBike(int _id) {
-		int _tempPrev = selectedBike;
 		selectedBike = _id;
 
 		// Selecting a locked bike only previews it; the profile keeps the last unlocked choice.
@@ -89,7 +88,6 @@ public class GarageScript : MonoBehaviour {
 	/// max 10 plus 5 adds 2. Always returns false.
 	/// </summary>
 	public bool Add(int _idParam, int _count) {
-		bool _flag = false;
 		BikeStats _bikeInfo = GetBikeInfo();
 
 		switch(_idParam) {
@@ -120,7 +118,7 @@ public class GarageScript : MonoBehaviour {
 
 		_bikeInfo.Save();
 
-		return _flag;
+		return false;
 	}
 
 	public void SetDataInfo() {

@@ -273,7 +273,7 @@ public class MissionManager : MonoBehaviour {
 				break;
 		}
 		
-		return string.Format(MissionManager.missions[_idMissionType], _info);
+		return string.Format(missions[_idMissionType], _info);
 	}
 
 	private void SetTime(int _dir) {

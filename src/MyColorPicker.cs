@@ -12,8 +12,8 @@ public class MyColorPicker : MonoBehaviour , IPointerDownHandler, IDragHandler
     public Material[] BikeColors;
     public Vector2 startPos = new Vector2(20f, 20f);
     float sizeCurr;
-    public UnityEngine.UI.Image image;
-    public UnityEngine.UI.Image picker;
+    public Image image;
+    public Image picker;
 
     private Rect rect;
     private Vector2 mousePos;

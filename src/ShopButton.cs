@@ -20,7 +20,7 @@ public class ShopButton : MonoBehaviour
     public Text itemCount;
     public Button.ButtonClickedEvent eventUnlock;
 
-    private UnityEngine.Events.UnityAction eventUnlockFull;
+    private UnityAction eventUnlockFull;
     private Button button;
     private Image image;
     public bool changeImage;
@@ -208,7 +208,7 @@ public class ShopButton : MonoBehaviour
         {
             for (int i = 0; i < buttonsOff.Length; i++)
             {
-                buttonsOff[i].SetImageToButton(buttonsOff[i] == this ? true : false);
+                buttonsOff[i].SetImageToButton(buttonsOff[i] == this);
             }
 
             SetImageToButton(true);

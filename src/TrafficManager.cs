@@ -88,7 +88,6 @@ public class TrafficManager : MonoBehaviour {
 	public void Spawn() {
 		currentLine = 0;
 		countCar = Random.Range(1, 5);
-		int _countCarTemp = 0;
 		
 		for(int i = 0; i < countCar; i++) {
 			// Lanes 2 and 3 face opposite to lanes 0 and 1 when traffic runs both ways.
@@ -99,9 +98,8 @@ public class TrafficManager : MonoBehaviour {
 			// Vector3.zero means the spot was blocked, so that car is skipped and the wave may
 			// hold fewer cars.
 			if(tempSpawnPos != Vector3.zero) {
-				_countCarTemp++;
 				
-				CarScript _car = GetCar(Random.Range(0, carPrefabs.Length), tempSpawnPos, GetRotation(currentLine > 1 ? true : false));
+				CarScript _car = GetCar(Random.Range(0, carPrefabs.Length), tempSpawnPos, GetRotation(currentLine > 1));
 				
 				_car.Init(Random.Range(randomSpeed.x - 10f, randomSpeed.y + 10f), currentLine);
 			}
@@ -136,7 +134,7 @@ public class TrafficManager : MonoBehaviour {
 		
 		carEnabled.Add(_carObj);
 		
-		return _carObj ? _carObj.GetComponent<CarScript>() : null;
+		return _carObj;
 	}
 	
 	Vector3 tempPos;
